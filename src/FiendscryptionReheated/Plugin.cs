@@ -88,6 +88,7 @@ namespace FiendscryptionReheated
             AddSlippy();
             AddFiend();
             AddEyes();
+            AddContraband();
 
             CreateSigilShittySacrifice();
             CreateSigilEternal();
@@ -238,6 +239,13 @@ namespace FiendscryptionReheated
             CardManager.Add("FF", card13);
 
             card13.animatedPortrait = Eyes.Face3;
+        }
+
+        public void AddContraband()
+        {
+            CardInfo card14 = CardManager.New("FF", "Contraband", "Contraband", 0, 2, "Goods smuggled past the trapper.")
+                    .AddTraits(Trait.Pelt);
+            CardManager.Add("FF", card14);
         }
 
         /// <summary>

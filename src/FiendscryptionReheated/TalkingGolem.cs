@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using TalkingCardUtility;
+using InscryptionAPI.Dialogue;
 using Object = UnityEngine.Object;
 using BepInEx;
 

@@ -1,16 +1,18 @@
 using DiskCardGame;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using TalkingCardUtility;
+using InscryptionAPI.Dialogue;
 using Object = UnityEngine.Object;
 
 namespace FiendscryptionReheated
 {
     /// <summary>
-    /// Builds the animated face for the Slippy card once and registers its dialogue; no
-    /// talking-card class for Slippy is defined in these files.
+    /// Builds the animated face for the Slippy card once and registers its dialogue; SlippyTalking
+    /// below speaks it.
     /// </summary>
     static class TalkingSlippy
     {
@@ -126,6 +128,46 @@ namespace FiendscryptionReheated
                     new List<CustomLine> { "Here goesh nothing...!" },
                     new List<List<CustomLine> > { new List<CustomLine> { "Besht of luck!" } }
                     );
+        }
+    }
+
+    /// <summary>
+    /// Ids here must match names registered in TalkingSlippy.Init.
+    /// </summary>
+    public class SlippyTalking : PaperTalkingCard
+    {
+        public override string OnDrawnDialogueId => "SlippyDrawn";
+
+        public override string OnAttackedDialogueId => "SlippyHurt";
+
+        public override string OnSacrificedDialogueId => "SlippySacrificed";
+
+        public override string OnBecomeSelectableNegativeDialogueId => "SlippySelectableBad";
+
+        public override string OnBecomeSelectablePositiveDialogueId => "SlippySelectableGood";
+
+        public override string OnPlayFromHandDialogueId => "SlippyPlayed";
+
+        public override string OnDrawnFallbackDialogueId => "SlippyPlayed";
+
+        public override string OnSelectedForCardRemoveDialogueId => "SlippySelectableBad";
+
+        public override Dictionary<Opponent.Type, string> OnDrawnSpecialOpponentDialogueIds => new Dictionary<Opponent.Type, string>
+        {
+            { Opponent.Type.LeshyBoss, OnPlayFromHandDialogueId }
+        };
+
+        public override DialogueEvent.Speaker SpeakerType => DialogueEvent.Speaker.Stoat;
+
+        public override string OnSelectedForCardMergeDialogueId => "´SlippyGivenSigil";
+
+        public override string OnSelectedForDeckTrialDialogueId => "SlippyTrial";
+
+        public override IEnumerator OnShownForCardSelect(bool forPositiveEffect)
+        {
+            yield return new WaitForEndOfFrame();
+            yield return base.OnShownForCardSelect(forPositiveEffect);
+            yield break;
         }
     }
 }

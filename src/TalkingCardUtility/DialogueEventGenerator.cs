@@ -12,7 +12,7 @@ namespace TalkingCardUtility
         /// Every line is spoken by a single speaker. If the game's dialogue data is not loaded yet,
         /// the event is returned but not registered.
         /// </summary>
-        public static DialogueEvent GenerateEvent(string name, List<CustomLine> mainLines, List<List<CustomLine>> repeatLines, DialogueEvent.MaxRepeatsBehaviour afterMaxRepeats)
+        public static DialogueEvent GenerateEvent(string name, List<CustomLine> mainLines, List<List<CustomLine>> repeatLines, DialogueEvent.MaxRepeatsBehaviour afterMaxRepeats = DialogueEvent.MaxRepeatsBehaviour.RandomDefinedRepeat)
         {
             DialogueEvent e = new DialogueEvent();
             var speakers = new List<DialogueEvent.Speaker>
