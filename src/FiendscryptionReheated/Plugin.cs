@@ -87,8 +87,12 @@ namespace FiendscryptionReheated
             AddGasCloud();
             AddSlippy();
             AddFiend();
+            AddImpMinion();
             AddEyes();
             AddContraband();
+
+            AddFinalChallenge();
+            AddFinalRegion();
 
             CreateSigilShittySacrifice();
             CreateSigilEternal();
@@ -207,6 +211,13 @@ namespace FiendscryptionReheated
 
         }
 
+        public void AddImpMinion()
+        {
+            CardInfo card15 = CardManager.New("FF", "Imp_Minion", "Imp Minion", 1, 1, "A lesser Imp summoned to the Fiend's side.")
+                    .AddTribes(DemonTribe);
+            CardManager.Add("FF", card15);
+        }
+
         public void AddEyes()
         {
 
@@ -249,7 +260,7 @@ namespace FiendscryptionReheated
         }
 
         /// <summary>
-        /// Nothing in Awake calls this. Until it is called, MotherChallenge keeps its default
+        /// Awake calls this after the cards. Until it is called, MotherChallenge keeps its default
         /// value.
         /// </summary>
         public void AddFinalChallenge()
@@ -258,9 +269,8 @@ namespace FiendscryptionReheated
         }
 
         /// <summary>
-        /// Awake never calls this either, so MotherRegion stays null until something does. Because
-        /// it reads regions[0] and regions[1], RegionProgression has to be loaded and hold at least
-        /// two regions.
+        /// Awake calls this after AddFinalChallenge. Because it reads regions[0] and regions[1],
+        /// RegionProgression has to be loaded and hold at least two regions.
         /// </summary>
         public void AddFinalRegion()
         {
@@ -518,8 +528,7 @@ namespace FiendscryptionReheated
         [HarmonyPostfix]
         public static void ReplaceRegion(ref RegionData __result)
         {
-            // The swap applies only to the last region tier while the challenge is active. If
-            // AddFinalRegion has not run, MotherRegion is null and the result becomes null.
+            // The swap applies only to the last region tier while the challenge is active.
             if (AscensionSaveData.Data.ChallengeIsActive(Plugin.MotherChallenge) && RunState.Run.regionTier == RegionProgression.Instance.regions.Count - 1)
             {
                 __result = Plugin.MotherRegion;

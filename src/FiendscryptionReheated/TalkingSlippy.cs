@@ -118,7 +118,7 @@ namespace FiendscryptionReheated
                     );
             //This is when the player gives a card to Slippy
             DialogueEventGenerator.GenerateEvent(
-                    "´SlippyGivenSigil",
+                    "SlippyGivenSigil",
                     new List<CustomLine> { "Uuuu!!" },
                     new List<List<CustomLine> > { new List<CustomLine> { "Ku ku ku kuuu..." }, new List<CustomLine> { "I'll", "be", "UNSTOPPABLE!!" } }
                     );
@@ -159,7 +159,7 @@ namespace FiendscryptionReheated
 
         public override DialogueEvent.Speaker SpeakerType => DialogueEvent.Speaker.Stoat;
 
-        public override string OnSelectedForCardMergeDialogueId => "´SlippyGivenSigil";
+        public override string OnSelectedForCardMergeDialogueId => "SlippyGivenSigil";
 
         public override string OnSelectedForDeckTrialDialogueId => "SlippyTrial";
 
