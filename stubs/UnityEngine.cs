@@ -281,17 +281,26 @@ namespace UnityEngine
     /// <summary>
     /// A real bundle is a binary file built by Unity. This stand-in reads a text outline instead:
     /// each prefab's name stands at the left margin, and its children follow, indented two spaces a
-    /// level, each child's name followed by the names of its components.
+    /// level, each child's name followed by the names of its components. A sprite renderer shows a
+    /// blank placeholder sprite. As in Unity, the bundle reads its stream when assets are loaded,
+    /// so the stream has to stay open while the bundle is in use.
     /// </summary>
     public class AssetBundle : Object
     {
-        private readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+        private Stream stream;
+        private Dictionary<string, GameObject> prefabs;
 
         public static AssetBundle LoadFromStream(Stream stream)
         {
-            AssetBundle bundle = new AssetBundle();
+            return new AssetBundle { stream = stream };
+        }
+
+        private Dictionary<string, GameObject> ReadPrefabs()
+        {
+            Dictionary<string, GameObject> read = new Dictionary<string, GameObject>();
             List<Transform> openParents = new List<Transform>();
-            using (StreamReader reader = new StreamReader(stream))
+            stream.Position = 0;
+            using (StreamReader reader = new StreamReader(stream, leaveOpen: true))
             {
                 string line;
                 while ((line = reader.ReadLine()) != null)
@@ -305,11 +314,15 @@ namespace UnityEngine
                     GameObject obj = new GameObject(words[0]);
                     foreach (string componentName in words.Skip(1))
                     {
-                        obj.AddComponent(typeof(AssetBundle).Assembly.GetType("UnityEngine." + componentName, true));
+                        Component component = obj.AddComponent(typeof(AssetBundle).Assembly.GetType("UnityEngine." + componentName, true));
+                        if (component is SpriteRenderer renderer)
+                        {
+                            renderer.sprite = new Sprite { name = obj.name };
+                        }
                     }
                     if (depth == 0)
                     {
-                        bundle.prefabs[obj.name] = obj;
+                        read[obj.name] = obj;
                     }
                     else
                     {
@@ -319,7 +332,7 @@ namespace UnityEngine
                     openParents.Add(obj.transform);
                 }
             }
-            return bundle;
+            return read;
         }
 
         /// <summary>
@@ -327,6 +340,7 @@ namespace UnityEngine
         /// </summary>
         public T LoadAsset<T>(string name) where T : Object
         {
+            prefabs = prefabs ?? ReadPrefabs();
             return prefabs.TryGetValue(name, out GameObject prefab) ? prefab as T : null;
         }
     }

@@ -79,6 +79,7 @@ namespace FiendscryptionReheated
                     eyesOpen = AnimatedBody2.eyes.GetComponent<SpriteRenderer>().sprite,
                     mouthClosed = AnimatedBody2.mouth.GetComponent<SpriteRenderer>().sprite,
                     eyesClosed = AnimatedBody2.eyes.GetComponent<SpriteRenderer>().sprite,
+                    mouthOpen = AnimatedBody2.mouth.GetComponent<SpriteRenderer>().sprite
                 }
             };
             AnimatedBody2.voiceSoundId = "female1_voice";
@@ -117,6 +118,7 @@ namespace FiendscryptionReheated
                     eyesOpen = AnimatedBody3.eyes.GetComponent<SpriteRenderer>().sprite,
                     mouthClosed = AnimatedBody3.mouth.GetComponent<SpriteRenderer>().sprite,
                     eyesClosed = AnimatedBody3.eyes.GetComponent<SpriteRenderer>().sprite,
+                    mouthOpen = AnimatedBody3.mouth.GetComponent<SpriteRenderer>().sprite
                 }
             };
             AnimatedBody3.voiceSoundId = "female1_voice";

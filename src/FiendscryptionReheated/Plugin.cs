@@ -60,14 +60,13 @@ namespace FiendscryptionReheated
         public void Awake()
         {
             // The bundle is embedded in this assembly under its resource name. If that name stops
-            // matching, the stream is null and the bundle never loads.
-            using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("FiendscryptionReheated.Resources.motherorbbundle"))
-            {
-                FiendBundle = AssetBundle.LoadFromStream(stream);
-                // This replaces the list made by the field initializer, so any loop clips added to
-                // it before this point are dropped.
-                addedLoops = new List<AudioClip>();
-            }
+            // matching, the stream is null and the bundle never loads. The bundle reads from the
+            // stream while it is in use, so the stream stays open.
+            Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("FiendscryptionReheated.Resources.motherorbbundle");
+            FiendBundle = AssetBundle.LoadFromStream(stream);
+            // This replaces the list made by the field initializer, so any loop clips added to
+            // it before this point are dropped.
+            addedLoops = new List<AudioClip>();
 
             // Tribes have to exist before AddFiend and AddEyes run, because those cards use
             // DemonTribe and OrganTribe. Before this call those fields still hold the default enum

@@ -23,7 +23,8 @@ namespace TalkingCardUtility
 
         public static Texture2D LoadTex(string path)
         {
-            byte[] texBytes = ExtractEmbeddedResource(path);
+            byte[] texBytes = ExtractEmbeddedResource(path, Assembly.GetCallingAssembly());
+            if (texBytes == null) { return null; }
 
             // LoadImage resizes the texture to the image, so 2x2 is only a starting size.
             Texture2D tex = new Texture2D(2, 2);
@@ -33,7 +34,7 @@ namespace TalkingCardUtility
             return tex;
         }
 
-        public static byte[] ExtractEmbeddedResource(string filePath)
+        public static byte[] ExtractEmbeddedResource(string filePath, Assembly ass = null)
         {
             // This looks funky by itself but the reason we do this is so that we can read
             // the file path as an argument and then convert it to look like a resource name.
@@ -43,7 +44,7 @@ namespace TalkingCardUtility
             // For example, "Art/eye.png" and "Art\eye.png" both become "Art.eye.png".
             filePath = filePath.Replace(@"\", ".");
             // Both slashes swap to dots just in case.
-            Assembly ass = Assembly.GetCallingAssembly();
+            ass = ass ?? Assembly.GetCallingAssembly();
             using (var s = ass.GetManifestResourceStream(filePath))
             {
                 // A name with no matching resource gives null.

@@ -110,6 +110,7 @@ namespace FiendscryptionReheated.Tests
             CardInfo[] eyes = eyeNames.Select(CardLoader.GetCardByName).ToArray();
             Assert.All(eyes, eye => Assert.Contains(Plugin.OrganTribe, eye.tribes));
             Assert.All(eyes, eye => Assert.NotNull(eye.animatedPortrait.GetComponent<CharacterFace>()));
+            Assert.All(eyes, eye => Assert.NotNull(eye.animatedPortrait.GetComponent<CharacterFace>().emotionSprites[0].mouthOpen));
             Assert.Equal(3, eyes.Select(eye => eye.animatedPortrait).Distinct().Count());
 
             Assert.Contains(Plugin.DemonTribe, CardLoader.GetCardByName("FF_FiendTalking").tribes);
@@ -220,8 +221,9 @@ namespace FiendscryptionReheated.Tests
         [Fact]
         public void TexturesLoadFromTheEmbeddedPngs()
         {
-            // The placeholder PNGs are 1x1; LoadTex starts from a 2x2 texture.
-            Texture2D tex = TextureLoadUtility.LoadTex("FiendscryptionReheated/Resources/FF_Eternal.png");
+            // The placeholder PNGs are 1x1; LoadTex starts from a 2x2 texture. TestArt.FF_Eternal.png
+            // is embedded in this test assembly, which calls LoadTex.
+            Texture2D tex = TextureLoadUtility.LoadTex("TestArt/FF_Eternal.png");
             Assert.Equal((1, 1), (tex.width, tex.height));
 
             Texture2D bare = Tools.LoadTexture("FF_Eternal");
