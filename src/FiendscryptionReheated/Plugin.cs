@@ -121,77 +121,77 @@ namespace FiendscryptionReheated
         /// </summary>
         public void addPelt()
         {
-            PeltManager.PeltData s = PeltManager.New(Plugin.PluginGuid, CardLoader.GetCardByName("FF_Contraband"), 0, 1, 4, delegate
+            PeltManager.PeltData pelt = PeltManager.New(Plugin.PluginGuid, CardLoader.GetCardByName("FF_Contraband"), 0, 1, 4, delegate
             {
                 return CardManager.AllCardsCopy.FindAll((CardInfo a) => a.temple == CardTemple.Nature && a.metaCategories.Contains(CardMetaCategory.GBCPack));
             });
-            s.isSoldByTrapper = false;
+            pelt.isSoldByTrapper = false;
         }
 
         public void AddGolem()
         {
-            CardInfo card8 = CardManager.New("FF", "GolemTalking", "Golem", 1, 2, "OMGGG YAS QUEEENNNNN.")
+            CardInfo golem = CardManager.New("FF", "GolemTalking", "Golem", 1, 2, "OMGGG YAS QUEEENNNNN.")
                     .SetCost(1, 0, 0)
                     .AddAbilities(Landscaper.ability, RockEater.ability)
                     .AddSpecialAbilities(GolemTalking)
                     .AddMetaCategories(CardMetaCategory.TraderOffer)
                     .AddTraits(Trait.Terrain)
                     .AddAppearances(CardAppearanceBehaviour.Appearance.TerrainLayout, CardAppearanceBehaviour.Appearance.AnimatedPortrait);
-            CardManager.Add("FF", card8);
+            CardManager.Add("FF", golem);
 
             // These flags mark the Golem as unable to give or receive sigil transfers.
-            card8.SetExtendedProperty("BannedSigilTransferVictim", "Yes");
-            card8.SetExtendedProperty("BannedSigilTransferTarget", "Yes");
+            golem.SetExtendedProperty("BannedSigilTransferVictim", "Yes");
+            golem.SetExtendedProperty("BannedSigilTransferTarget", "Yes");
 
             // The face is assigned after CardManager.Add, so it depends on the registered object
             // being this same instance.
-            card8.animatedPortrait = TalkingGolem.Face;
-            card8.onePerDeck = true;
-            Debug.Log("Golem has animated portrait: " + (card8.animatedPortrait != null));
+            golem.animatedPortrait = TalkingGolem.Face;
+            golem.onePerDeck = true;
+            Debug.Log("Golem has animated portrait: " + (golem.animatedPortrait != null));
 
         }
 
         public void AddSlippy()
         {
-            CardInfo card9 = CardManager.New("FF", "SlippyTalking", "Slippy", 1, 2, "A grown Frog that constantly builds gas within herself.")
+            CardInfo slippy = CardManager.New("FF", "SlippyTalking", "Slippy", 1, 2, "A grown Frog that constantly builds gas within herself.")
                 .SetCost(1, 0, 0)
                 .AddAbilities(Erratic.ability)
                 .AddMetaCategories(CardMetaCategory.TraderOffer)
                 .AddSpecialAbilities(SlippyTalking)
                 .AddTribes(Tribe.Reptile)
                 .AddAppearances(CardAppearanceBehaviour.Appearance.TerrainLayout, GuidManager.GetEnumValue<CardAppearanceBehaviour.Appearance>("spapi.inscryption.configemissions", "ConfigurableEmissionColor"));
-            CardManager.Add("FF", card9);
+            CardManager.Add("FF", slippy);
 
             // When Erratic moves this card, it leaves an FF_GasCloud card behind in its place.
-            card9.SetExtendedProperty("ErraticLeaveBehind", "FF_GasCloud");
+            slippy.SetExtendedProperty("ErraticLeaveBehind", "FF_GasCloud");
             // The ConfigurableEmissionColor appearance reads this hex colour.
-            card9.SetExtendedProperty("customEmissionColor", "#E2FFA5");
+            slippy.SetExtendedProperty("customEmissionColor", "#E2FFA5");
 
-            card9.animatedPortrait = TalkingSlippy.Face;
-            card9.onePerDeck = true;
-            Debug.Log("Slippy has animated portrait: " + (card9.animatedPortrait != null));
+            slippy.animatedPortrait = TalkingSlippy.Face;
+            slippy.onePerDeck = true;
+            Debug.Log("Slippy has animated portrait: " + (slippy.animatedPortrait != null));
 
 
         }
 
         public void AddGasCloud()
         {
-            CardInfo card8 = CardManager.New("FF", "GasCloud", "Gas Cloud", 1, 1, "Ultra Mega supercharged doom bringing Atomic Gas Cloud.")
+            CardInfo gasCloud = CardManager.New("FF", "GasCloud", "Gas Cloud", 1, 1, "Ultra Mega supercharged doom bringing Atomic Gas Cloud.")
                     .SetCost(1, 0, 0)
                     .SetPortrait(Tools.LoadTexture("FF_Gas_Cloud"))
                     .SetEmissivePortrait(Tools.LoadTexture("FF_Gas_Cloud_Poison_e"))
                     .AddAbilities(Ability.SkeletonStrafe, Doomed.ability)
                     .AddTraits(Trait.Terrain)
                     .AddAppearances(CardAppearanceBehaviour.Appearance.AnimatedPortrait);
-            CardManager.Add("FF", card8);
+            CardManager.Add("FF", gasCloud);
             // This stops bones from being gained when the cloud dies.
-            card8.SetExtendedProperty("PreventBones", "Yes");
+            gasCloud.SetExtendedProperty("PreventBones", "Yes");
 
         }
 
         public void AddFiend()
         {
-            CardInfo card10 = CardManager.New("FF", "FiendTalking", "Fiend", 1, 2, "A strange purple Imp bearing summoning and pyrotechnical capabilities.")
+            CardInfo fiend = CardManager.New("FF", "FiendTalking", "Fiend", 1, 2, "A strange purple Imp bearing summoning and pyrotechnical capabilities.")
                 .SetCost(2, 0, 0)
                 .AddAbilities(Legion.ability)
                 .AddMetaCategories(CardMetaCategory.GBCPack)
@@ -199,63 +199,63 @@ namespace FiendscryptionReheated
                 .AddTribes(DemonTribe)
                 .AddAppearances(CardAppearanceBehaviour.Appearance.TerrainLayout, CardAppearanceBehaviour.Appearance.HologramPortrait);
 
-            CardManager.Add("FF", card10);
+            CardManager.Add("FF", fiend);
             // Legion summons FF_Imp_Minion in place of its default card.
-            card10.SetExtendedProperty("LegionCardOverride", "FF_Imp_Minion");
+            fiend.SetExtendedProperty("LegionCardOverride", "FF_Imp_Minion");
 
-            card10.animatedPortrait = TalkingFiend.Face;
-            card10.onePerDeck = true;
-            Debug.Log("Fiend has animated portrait: " + (card10.animatedPortrait != null));
+            fiend.animatedPortrait = TalkingFiend.Face;
+            fiend.onePerDeck = true;
+            Debug.Log("Fiend has animated portrait: " + (fiend.animatedPortrait != null));
 
 
         }
 
         public void AddImpMinion()
         {
-            CardInfo card15 = CardManager.New("FF", "Imp_Minion", "Imp Minion", 1, 1, "A lesser Imp summoned to the Fiend's side.")
+            CardInfo impMinion = CardManager.New("FF", "Imp_Minion", "Imp Minion", 1, 1, "A lesser Imp summoned to the Fiend's side.")
                     .AddTribes(DemonTribe);
-            CardManager.Add("FF", card15);
+            CardManager.Add("FF", impMinion);
         }
 
         public void AddEyes()
         {
 
-            CardInfo card11 = CardManager.New("FF", "Eye1", "Gazing Eye", 1, 1, "OMGGG YAS QUEEENNNNN.")
+            CardInfo gazingEye = CardManager.New("FF", "Eye1", "Gazing Eye", 1, 1, "OMGGG YAS QUEEENNNNN.")
                     .SetCost(0, 0, 0)
                     .AddAbilities(Ability.Quills)
                     .AddTraits(Trait.Terrain)
                     .AddTribes(OrganTribe)
                     .AddAppearances(CardAppearanceBehaviour.Appearance.TerrainLayout);
-            CardManager.Add("FF", card11);
+            CardManager.Add("FF", gazingEye);
 
-            card11.animatedPortrait = Eyes.Face;
+            gazingEye.animatedPortrait = Eyes.Face;
 
-            CardInfo card12 = CardManager.New("FF", "Eye2", "Bloodshot Eye", 1, 1, "OMGGG YAS QUEEENNNNN.")
+            CardInfo bloodshotEye = CardManager.New("FF", "Eye2", "Bloodshot Eye", 1, 1, "OMGGG YAS QUEEENNNNN.")
                     .SetCost(1, 0, 0)
                     .AddAbilities(Ability.Sniper)
                     .AddTraits(Trait.Terrain)
                     .AddTribes(OrganTribe)
                     .AddAppearances(CardAppearanceBehaviour.Appearance.TerrainLayout);
-            CardManager.Add("FF", card12);
+            CardManager.Add("FF", bloodshotEye);
 
-            card12.animatedPortrait = Eyes.Face2;
+            bloodshotEye.animatedPortrait = Eyes.Face2;
 
-            CardInfo card13 = CardManager.New("FF", "Eye3", "Diplopic Eye", 1, 1, "OMGGG YAS QUEEENNNNN.")
+            CardInfo diplopicEye = CardManager.New("FF", "Eye3", "Diplopic Eye", 1, 1, "OMGGG YAS QUEEENNNNN.")
                     .SetCost(1, 0, 0)
                     .AddAbilities(Ability.SplitStrike)
                     .AddTraits(Trait.Terrain)
                     .AddTribes(OrganTribe)
                     .AddAppearances(CardAppearanceBehaviour.Appearance.TerrainLayout);
-            CardManager.Add("FF", card13);
+            CardManager.Add("FF", diplopicEye);
 
-            card13.animatedPortrait = Eyes.Face3;
+            diplopicEye.animatedPortrait = Eyes.Face3;
         }
 
         public void AddContraband()
         {
-            CardInfo card14 = CardManager.New("FF", "Contraband", "Contraband", 0, 2, "Goods smuggled past the trapper.")
+            CardInfo contraband = CardManager.New("FF", "Contraband", "Contraband", 0, 2, "Goods smuggled past the trapper.")
                     .AddTraits(Trait.Pelt);
-            CardManager.Add("FF", card14);
+            CardManager.Add("FF", contraband);
         }
 
         /// <summary>
@@ -274,45 +274,45 @@ namespace FiendscryptionReheated
         public void AddFinalRegion()
         {
             string name = "Moon";
-            RegionData region = RegionProgression.Instance.regions[0];
-            RegionData region2 = RegionProgression.Instance.regions[1];
-            RegionData motherregion = new RegionData
+            RegionData firstRegion = RegionProgression.Instance.regions[0];
+            RegionData secondRegion = RegionProgression.Instance.regions[1];
+            RegionData motherRegion = new RegionData
             {
                 ambientLoopId = "boss_prospector_ambient",
                 boardLightColor = new Color32(255, 225, 160, 255),
                 cardsLightColor = new Color32(255, 225, 160, 255)
             };
-            motherregion.dominantTribes = new List<Tribe>
+            motherRegion.dominantTribes = new List<Tribe>
             {
                 Tribe.Bird, Tribe.Canine, Tribe.Hooved, Tribe.Reptile, Tribe.Insect
             };
-            motherregion.bosses = new List<Opponent.Type>
+            motherRegion.bosses = new List<Opponent.Type>
             {
                 Opponent.Type.ProspectorBoss
             };
-            motherregion.bossPrepCondition = null;
-            motherregion.bossPrepEncounter = null;
-            motherregion.consumableItems = region.consumableItems;
-            motherregion.dustParticlesDisabled = false;
-            motherregion.mapParticlesPrefabs = region2.mapParticlesPrefabs;
-            motherregion.encounters = null;
+            motherRegion.bossPrepCondition = null;
+            motherRegion.bossPrepEncounter = null;
+            motherRegion.consumableItems = firstRegion.consumableItems;
+            motherRegion.dustParticlesDisabled = false;
+            motherRegion.mapParticlesPrefabs = secondRegion.mapParticlesPrefabs;
+            motherRegion.encounters = null;
             // Filler scenery is copied into a new list, while the other scenery and card lists are
             // shared by reference with the base regions.
-            motherregion.fillerScenery = new List<FillerSceneryEntry>(region2.fillerScenery);
-            motherregion.scarceScenery = region.scarceScenery;
-            motherregion.predefinedScenery = region2.predefinedScenery;
-            motherregion.fogAlpha = 0f;
-            motherregion.fogEnabled = false;
-            motherregion.fogProfile = region.fogProfile;
-            motherregion.likelyCards = region.likelyCards;
-            motherregion.mapAlbedo = region2.mapAlbedo;
-            motherregion.mapEmission = region2.mapEmission;
-            motherregion.mapEmissionColor = region2.mapEmissionColor;
-            motherregion.silenceCabinAmbience = false;
-            motherregion.terrainCards = region.terrainCards;
+            motherRegion.fillerScenery = new List<FillerSceneryEntry>(secondRegion.fillerScenery);
+            motherRegion.scarceScenery = firstRegion.scarceScenery;
+            motherRegion.predefinedScenery = secondRegion.predefinedScenery;
+            motherRegion.fogAlpha = 0f;
+            motherRegion.fogEnabled = false;
+            motherRegion.fogProfile = firstRegion.fogProfile;
+            motherRegion.likelyCards = firstRegion.likelyCards;
+            motherRegion.mapAlbedo = secondRegion.mapAlbedo;
+            motherRegion.mapEmission = secondRegion.mapEmission;
+            motherRegion.mapEmissionColor = secondRegion.mapEmissionColor;
+            motherRegion.silenceCabinAmbience = false;
+            motherRegion.terrainCards = firstRegion.terrainCards;
             // There are three node rows: a start node, four service nodes, and then the Prospector
             // boss. Positions are fractions of the map.
-            motherregion.predefinedNodes = new PredefinedNodes
+            motherRegion.predefinedNodes = new PredefinedNodes
             {
                 nodeRows = new List<List<NodeData>>
                 {
@@ -355,8 +355,8 @@ namespace FiendscryptionReheated
                 name = $"PredefinedNodes_{PluginGuid}.{name}"
             };
             // The GUID prefix keeps this region's name from clashing with other regions.
-            motherregion.name = $"{PluginGuid}.{name}";
-            MotherRegion = motherregion;
+            motherRegion.name = $"{PluginGuid}.{name}";
+            MotherRegion = motherRegion;
         }
 
         #endregion
