@@ -85,12 +85,11 @@ namespace FiendscryptionReheated
             AnimatedBody2.voiceSoundId = "female1_voice";
             AnimatedBody2.voiceSoundPitch = 1.4f;
             AnimatedBody2.eyes.blinkRate = 0;
-            int offscreenLayer2 = LayerMask.NameToLayer("CardOffscreen");
             foreach (Transform trans in Face2.GetComponentsInChildren<Transform>())
             {
-                trans.gameObject.layer = offscreenLayer2;
+                trans.gameObject.layer = offscreenLayer;
             }
-            Face2.layer = offscreenLayer2;
+            Face2.layer = offscreenLayer;
 
             // setup emission
             AnimatedBody2.eyes.emissionRenderer =
@@ -124,12 +123,11 @@ namespace FiendscryptionReheated
             AnimatedBody3.voiceSoundId = "female1_voice";
             AnimatedBody3.voiceSoundPitch = 1.4f;
             AnimatedBody3.eyes.blinkRate = 0;
-            int offscreenLayer3 = LayerMask.NameToLayer("CardOffscreen");
             foreach (Transform trans in Face3.GetComponentsInChildren<Transform>())
             {
-                trans.gameObject.layer = offscreenLayer3;
+                trans.gameObject.layer = offscreenLayer;
             }
-            Face3.layer = offscreenLayer3;
+            Face3.layer = offscreenLayer;
 
             // setup emission
             AnimatedBody3.eyes.emissionRenderer =

@@ -469,10 +469,9 @@ namespace FiendscryptionReheated
                         // consumed when real damage arrives.
                         if (damage > 0)
                         {
-                            float random = UnityEngine.Random.value;
                             // Random.value lies in [0,1], so there is about a 25% chance that the
                             // damage becomes 0, which matches the "1 in 4" description.
-                            if (random < 0.25f)
+                            if (UnityEngine.Random.value < 0.25f)
                             {
                                 damage = 0;
                             }

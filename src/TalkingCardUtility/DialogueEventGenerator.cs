@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using InscryptionAPI.Dialogue;
 using UnityEngine;
 using DiskCardGame;
-using TalkingCardUtility;
 
 namespace TalkingCardUtility
 {

@@ -17,8 +17,7 @@ namespace TalkingCardUtility
             if (pivot != null) { piv = new Vector2(pivot.Value.x, pivot.Value.y); }
             tex.filterMode = FilterMode.Point;
             // At 100 pixels per unit, a 64x64 texture becomes a sprite 0.64 units wide.
-            Sprite x = Sprite.Create(tex, new Rect(0f, 0f, (float)tex.width, (float)tex.height), piv, 100f);
-            return x;
+            return Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), piv, 100f);
         }
 
         public static Texture2D LoadTex(string path)
@@ -34,7 +33,7 @@ namespace TalkingCardUtility
             return tex;
         }
 
-        public static byte[] ExtractEmbeddedResource(string filePath, Assembly ass = null)
+        public static byte[] ExtractEmbeddedResource(string filePath, Assembly assembly = null)
         {
             // This looks funky by itself but the reason we do this is so that we can read
             // the file path as an argument and then convert it to look like a resource name.
@@ -44,8 +43,8 @@ namespace TalkingCardUtility
             // For example, "Art/eye.png" and "Art\eye.png" both become "Art.eye.png".
             filePath = filePath.Replace(@"\", ".");
             // Both slashes swap to dots just in case.
-            ass = ass ?? Assembly.GetCallingAssembly();
-            using (var s = ass.GetManifestResourceStream(filePath))
+            assembly = assembly ?? Assembly.GetCallingAssembly();
+            using (var s = assembly.GetManifestResourceStream(filePath))
             {
                 // A name with no matching resource gives null.
                 if (s == null) { return null; }
